@@ -168,6 +168,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 __builder2.AddAttribute(160, "CssClass", "mb-2");
                 __builder2.AddAttribute(161, "ActivePageIndex", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(ActivePageIndex));
                 __builder2.AddAttribute(162, "ActivePageIndexChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<int>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => ActivePageIndex = __value, ActivePageIndex)));
+                __builder2.AddAttribute(162, "PageCount", PageCount);
                 __builder2.CloseComponent();
                      if (ShippingItems != null)
                     {
@@ -238,6 +239,9 @@ namespace ElnoNo.ShippingMgr.Pages
                         __builder4.AddAttribute(199, "Card", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ElnoNo.ShippingMgr.Models.ShippingCard>(card));
                         __builder4.AddAttribute(200, "IsCompact", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(IsXSmallScreen));
                         __builder4.AddAttribute(201, "ChangeMode", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(ChangeMode));
+                        __builder4.AddAttribute(201, "OnTagDetails", EventCallback.Factory.Create(this, () => ShowTagDetails(card)));
+                        __builder4.AddAttribute(201, "OnOrderDetails", EventCallback.Factory.Create(this, () => ShowOrderDetails(card)));
+                        __builder4.AddAttribute(201, "OnDrop", EventCallback.Factory.Create(this, () => DropCurrentLoad(card)));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(202, "\r\n                                    ");
                         __builder4.CloseElement();
@@ -264,6 +268,9 @@ namespace ElnoNo.ShippingMgr.Pages
                             __builder5.AddAttribute(223, "IsCollapsed", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
                             __builder5.AddAttribute(224, "Card", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ElnoNo.ShippingMgr.Models.ShippingCard>(card));
                             __builder5.AddAttribute(225, "ChangeMode", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(ChangeMode));
+                            __builder5.AddAttribute(225, "OnTagDetails", EventCallback.Factory.Create(this, () => ShowTagDetails(card)));
+                            __builder5.AddAttribute(225, "OnOrderDetails", EventCallback.Factory.Create(this, () => ShowOrderDetails(card)));
+                            __builder5.AddAttribute(225, "OnDrop", EventCallback.Factory.Create(this, () => DropCurrentLoad(card)));
                             __builder5.CloseComponent();
                             __builder5.AddMarkupContent(226, "\r\n                                        ");
                             __builder5.CloseElement();

@@ -10,13 +10,10 @@ using RenleTro.Logger;
 using RenleTro.ElnoNo.Core;
 using RenleTro.ElnoNo.Printer;
 using RenleTro.ElnoNo.RFID;
-using RenleTro.MicroIO;
-using RenleTro.Threading;
 using RenleTro.Zebra.BarcodeEngine;
 using System.Runtime.InteropServices;
 using ElnoNo.ShippingMgr.Data;
 using CabineTRACK.ElnoNo.TagStructure;
-using System.Drawing.Printing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,14 +23,8 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using System.Drawing.Imaging;
 using System.Net.Sockets;
-using RenleTro.GS1.Barcodes;
 using System.Reflection;
-using RenleTro.CabineTRACK.Services;
-using RenleTro.CabineTRACK.ServiceCore;
-using System.Windows;
-using RenleTro.CabineTRACK.ServiceCore.Enums;
 using System.Text.Json;
 
 namespace ElnoNo.ShippingMgr.Pages;
@@ -94,7 +85,7 @@ public partial class Index : ComponentBase, IDisposable
     //Micro IO Control Object
     private G400_IO mIOCtrl = default!;                                                 //Object for stack light control
 
-    private List<ShippingItem> ShippingItems = new List<ShippingItem>();                //Full list of all shipping items.
+    private List<ShippingItem> ShippingItems;                                           //Full list of all shipping items.
 
     private int PageCount = 0;                                                          //Current number of pages of content to load.
 
@@ -119,6 +110,57 @@ public partial class Index : ComponentBase, IDisposable
     private ElementReference popupTarget;
 
     private ShippingItem ItemToDrop = default!;
+
+    #endregion
+
+    #region Card layout
+
+    //Cards on a full page of the list.
+    private int AgendaSize => PageLayoutInfo.PageSize;
+
+    //True while one card is expanded over the list; the cards below it then offer no actions.
+    private bool ChangeMode { get; set; } = false;
+
+    private string ExpandButtonTitle { get; } = "Show the whole card";
+
+    /// <summary>
+    /// One row of cards in the page's card grid.
+    /// </summary>
+    private RenderFragment CreateLayoutRow()
+    {
+        return builder =>
+        {
+            builder.OpenComponent<DxGridLayoutRow>(0);
+            builder.AddAttribute(1, "Height", "auto");
+            builder.CloseComponent();
+        };
+    }
+
+    /// <summary>
+    /// The widest a card may be: the whole width with one column, a column's share otherwise.
+    /// </summary>
+    private string CreateCardMaxWidth(PageLayoutInfo layoutInfo)
+    {
+        return layoutInfo.ColumnCount == 1 ? "100%" : "32rem";
+    }
+
+    /// <summary>
+    /// Opens a compact card's full view over the list.
+    /// </summary>
+    private void ExpandCard(ShippingItem card)
+    {
+        card.IsExpanded = true;
+        ChangeMode = true;
+    }
+
+    /// <summary>
+    /// Closes a card's full view.
+    /// </summary>
+    private void ResetCard(ShippingItem card)
+    {
+        card.IsExpanded = false;
+        ChangeMode = false;
+    }
 
     #endregion
 
@@ -185,148 +227,6 @@ public partial class Index : ComponentBase, IDisposable
     {
         int total = ShippingItems.Count();
         return new PageLayoutInfo(ActivePageIndex, IsXSmallScreen, total);
-    }
-
-    /// <summary>
-    /// Initializes the screen and starts all background processing.
-    /// </summary>
-    /// <returns>Nothing - asynchronous method.</returns>
-    protected override async Task OnInitializedAsync()
-    {
-        //This forms startup entry point. Initialize all form control variables to their defaults.
-
-        try
-        {
-            Logger.clearLog();
-        }
-        catch { }  //We don't care if it throws execptions...just gonna clear a log.
-
-
-        //Log that we're initializing the form
-        if(VerboseLogging)
-            AppLogger.LogMsg(1, "Begin Initialization of Cabinettrack.");
-
-        try
-        {
-            var ConfigListener = new IniListener(true);
-
-            if(ConfigListener.GetObjectFromConfig<UserIOConfig>() == null)
-            {
-                UserIOConfig UserSettings = new UserIOConfig();
-                ConfigListener.SetObjectInConfig(UserSettings);
-                UserSettings = ConfigListener.GetObjectFromConfig<UserIOConfig>();
-                ConfigListener.Update();
-            }
-
-            //Display the window to enter the password to access the settings screens. However not till out of the initialization code.
-            WindowEnterPasswordVisible = true;
-
-            //Refresh on a timer - initial hardcoded period is every 30 seconds
-            refreshTimer = new System.Threading.Timer(TimerTickPulldata, null, 1000, 30000);
-
-            //Setup to blink the status indicator text
-            if(VerboseLogging)
-                AppLogger.LogMsg(1, "Enable status b'linkenly' in 750ms.");
-
-            statusFlashTimer = new System.Threading.Timer(TimerTickStatusFlashChange, null, 500, 750);
-
-            //Config the barcode scanner...
-            mBarcodeScanner = new scanner(VerboseLogging);
-
-            //Set the scan timer...20Hz scan rate (50 mS period)
-            if(VerboseLogging)
-                AppLogger.LogMsg(1, "Setup scanner timer for 50mS period.");
-
-            scannerTimer = new System.Threading.Timer(TimerScannerTickAsync, null, 50, 50);
-
-            //Initial the last scan time to now minus 20 seconds; The second scan will call the print of the label because it
-            //will be longer than 15 seconds from the last scan.
-            Scan_Max_Time_Allowed = ((Scan_Period_Decay_Time_SECONDS * 1000) + Elapsed_Scan_Timer_ms) * 2;
-
-            //Global fail safe on the max scan time: No slower than once per 15 seconds
-            if (Scan_Max_Time_Allowed < (Scan_Period_Decay_Time_SECONDS * 1000) + Elapsed_Scan_Timer_ms) 
-                Scan_Max_Time_Allowed = Scan_Period_Decay_Time_SECONDS * 1000;  //Plus whatever the scanner timer is set too...
-
-            //Setup the stack light flash timer. This uses the system flash decay rate for all colors.
-            if(VerboseLogging)
-                AppLogger.LogMsg(1, "Enable I/O custom stack light flash in 1000mS.");
-            
-            stackLightFlashTimer = new System.Threading.Timer(TimerTickStackLightFlash, null, 500, StackLightCtrl.FlashDecayTime_MS);
-
-            //Setup Control numbers
-            void _nothing() { };                //Nothing to do here...these are known good control numbers and will not respond or change position with our current equipment...
-            void _terminate() { CloseApp(); };  //Terminates the application 
-
-            ControlNumbers controlNumbers = new ControlNumbers
-            {
-                ControlNum_01 = _nothing,
-                ControlNum_02 = _nothing,
-                ControlNum_03 = _nothing,
-                ControlNum_04 = _nothing,
-                ControlNum_Exit = _terminate
-            };
-
-            //Initialize the MicroIO board that's connected.
-            await Initialize_IO_Control(controlNumbers);
-
-            if (mIOCtrl == null)
-            {
-                AppLogger.LogMsg("Error initializing the MicroIO board.");
-            }
-            else
-            {
-                if (VerboseLogging)
-                    AppLogger.LogMsg(1, "Initialized the MicroIO board.");
-            }
-
-            if (VerboseLogging)
-                AppLogger.LogMsg(1, "Attempting Reader Connection...");
-
-            //Initialize the RFID Reader
-            await InitializeReader();
-
-
-            //Create a printer watchdog timer every 2 seconds that determines if the printers are online and sets the flags if we need to connect or reconnect.
-            if (VerboseLogging)
-            {
-                switch (SharedPrintFunc.PrinterType)
-                {
-                    case PrinterConfiguration.Runner:
-                        AppLogger.LogMsg(1, "Printer setting: ElnoNo Runner Printer Server");
-                        break;
-
-                    case PrinterConfiguration.Dual:
-                        AppLogger.LogMsg(1, "Printer setting: RFID and GS1 Serail Barcode");
-                        break;
-
-                    case PrinterConfiguration.Automotive:
-                        AppLogger.LogMsg(1, "Printer setting: Automotive");
-                        break;
-
-                    default:
-                        AppLogger.LogMsg(1, "Printer setting: RFID Printer");
-                        break;
-                }
-            }
-
-            InitializePrinters();
-
-            //Create BarcodeEngine
-            if (VerboseLogging)
-                AppLogger.LogMsg(1, "Attempting Barcode Engine Creation...");
-
-            CreateBarCodeEngine();
-
-
-            //Moved to bottom of initializtion since these failing often crashed this routine in the middle.
-            //Enable the input controls on the page since we always have the controls shown...
-            if(VerboseLogging)
-                AppLogger.LogMsg(1, "Enabling all control inputs on main form.");
-        }
-        catch (Exception ex)
-        {
-            AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.OnInitializedAsync: {0}", ex.Message + Environment.NewLine + ex.ToString());
-        }
     }
 
     /// <summary>

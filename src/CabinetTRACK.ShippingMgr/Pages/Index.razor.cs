@@ -310,10 +310,10 @@ namespace ElnoNo.ShippingMgr.Pages
 
           //Write New Plant Value back to appsettings.json file
           //Read Data from appsettings.
-          string jsonString = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "\\appsettings.json");
+          string jsonString = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
           JObject jsonObject = JObject.Parse(jsonString);
           jsonObject["AppOptions"]["PlantNumber"] = SentPlantValue;
-          System.IO.File.WriteAllText(Directory.GetCurrentDirectory() + "\\appsettings.json", jsonObject.ToString());
+          System.IO.File.WriteAllText(Directory.GetCurrentDirectory() + "/appsettings.json", jsonObject.ToString());
 
           if (mCoreAuthenticated == true && mCoreCtrl.IsConnected == true)
           {
@@ -595,22 +595,6 @@ namespace ElnoNo.ShippingMgr.Pages
           });
       }
     }
-
-    private async void mPrinterRunnerCtrl_LabelPrinted(object sender, bool Status)
-    {
-      try
-      {
-      }
-      catch (Exception ex)
-      {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.mPrinterRunnerCtrl_LabelPrinted: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
-      }
-    }
-
 
   }
   }

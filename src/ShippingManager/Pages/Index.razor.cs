@@ -7,13 +7,10 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Options;
 using ElnoNo.ShippingMgr.Data;
-using RenleTro.MicroIO;
 using DeviceId;
-using CabineTRACK.ElnoNo.Client;
 using RenleTro.ElnoNo.Core;
 using RenleTro.ElnoNo.Printer;
 using RenleTro.ElnoNo.RFID;
-using RenleTro.ElnoNo.RFID.Threading;
 using RenleTro.Logger;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json.Linq;
@@ -22,7 +19,6 @@ using RenleTro.GS1;
 using CabineTRACK.ElnoNo.TagStructure;
 using System.Runtime.ExceptionServices;
 using DevExpress.Blazor;
-using RenleTro.Threading;
 
 namespace ElnoNo.ShippingMgr.Pages
 {
@@ -54,11 +50,11 @@ namespace ElnoNo.ShippingMgr.Pages
 
                 DateTime date = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 0, 0, 0);
 
-                string strJson = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "\\appsettings.json");
+                string strJson = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
                 JObject jObject = JObject.Parse(strJson);
                 jObject["AppOptions"]["LoadDate"] = date.ToString("s") + "Z";
 
-                System.IO.File.WriteAllText(Directory.GetCurrentDirectory() + "\\appsettings.json", jObject.ToString());
+                System.IO.File.WriteAllText(Directory.GetCurrentDirectory() + "/appsettings.json", jObject.ToString());
 
                 appOptions.Value.InstalledResourceCode = jObject["AppOptions"]["InstalledResourceCode"].ToString();
                 appOptions.Value.InstalledResourceCode2 = jObject["AppOptions"]["InstalledResourceCode2"].ToString();
@@ -115,6 +111,18 @@ namespace ElnoNo.ShippingMgr.Pages
                 AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.OnInitializedAsync: {0}", err.Message + Environment.NewLine + err.ToString());
             }
         }
+
+        #region Core station
+
+        /// <summary>
+        /// The station's hardware id, with which it signs in at the Core.
+        /// </summary>
+        private string GenerateHardwareID()
+        {
+            return new DeviceIdBuilder().AddMachineName().AddOsVersion().AddUserName().ToString();
+        }
+
+        #endregion
 
         private async Task PopupOrderDetailsClosed()
         {

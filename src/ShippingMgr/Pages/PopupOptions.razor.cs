@@ -12,7 +12,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
 using RenleTro.Utility;
-using RenleTro.Windows.Forms;
 
 namespace ElnoNo.ShippingMgr.Pages
 {
@@ -20,8 +19,6 @@ namespace ElnoNo.ShippingMgr.Pages
     {
         [Inject]
         private IOptionsSnapshot<AppOptions> appOptions { get; set; }
-
-        private FormValidator mValidator;
 
         private int Index { get; set; }
 
@@ -353,10 +350,10 @@ namespace ElnoNo.ShippingMgr.Pages
                             .SetBasePath(Directory.GetCurrentDirectory())
                             .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                             .Build();
-                        var getJSON = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "\\appsettings.json");
+                        var getJSON = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
                         var resultsJSON = JObject.Parse(getJSON);
                         resultsJSON["AppOptions"]["InstalledResourceCode"] = Security.EncryptStringSHA256(NewPassword).ToString();
-                        System.IO.File.WriteAllText(Directory.GetCurrentDirectory() + "\\appsettings.json", resultsJSON.ToString());
+                        System.IO.File.WriteAllText(Directory.GetCurrentDirectory() + "/appsettings.json", resultsJSON.ToString());
                         appOptions.Value.InstalledResourceCode = Security.EncryptStringSHA256(NewPassword).ToString();
 
                         //NOW SET THE VALUES TO EMPTY
@@ -392,10 +389,10 @@ namespace ElnoNo.ShippingMgr.Pages
                             .SetBasePath(Directory.GetCurrentDirectory())
                             .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                             .Build();
-                        var getJSON = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "\\appsettings.json");
+                        var getJSON = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
                         var resultsJSON = JObject.Parse(getJSON);
                         resultsJSON["AppOptions"]["InstalledResourceCode2"] = Security.EncryptStringSHA256(NewMarkCompletePassword).ToString();
-                        System.IO.File.WriteAllText(Directory.GetCurrentDirectory() + "\\appsettings.json", resultsJSON.ToString());
+                        System.IO.File.WriteAllText(Directory.GetCurrentDirectory() + "/appsettings.json", resultsJSON.ToString());
                         appOptions.Value.InstalledResourceCode2 = Security.EncryptStringSHA256(NewMarkCompletePassword).ToString();
 
                         //NOW SET THE VALUES TO EMPTY

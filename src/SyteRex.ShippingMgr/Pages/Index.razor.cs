@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Components;
@@ -7,9 +6,7 @@ using Microsoft.Extensions.Options;
 using Microsoft.JSInterop;
 using DevExpress.Blazor;
 using ElnoNo.ShippingMgr.Data;
-using EPCisMsg = RenleTro.RFID.EPCglobal.EPCisMsg;
 using System.Text.RegularExpressions;
-using static ElnoNo.ShippingMgr.Data.EnumAppStatus;
 
 namespace ElnoNo.ShippingMgr.Pages
 {
@@ -31,15 +28,9 @@ namespace ElnoNo.ShippingMgr.Pages
 
         #region --- Field variables ---
 
-        [Inject]
-        IJSRuntime js { get; set; }
-
         private string PreviousCoreEndpointName = "";
 
         private string PopupWarningEPC { get; set; } = "";
-
-        [Inject]
-        ElnoNo.ShippingMgr.Data.PlantOrderService PlantOrderService { get; set; }
 
         System.Collections.Hashtable mAntennas = new System.Collections.Hashtable();
 
@@ -114,8 +105,6 @@ namespace ElnoNo.ShippingMgr.Pages
 
         PlantOrder CurPlantOrder = new PlantOrder();
         DateOnly currDate = DateOnly.FromDateTime(DateTime.Now);
-
-        ShippingItem ItemToDrop = new ShippingItem();
 
         #region Barcode Engine Code
 

@@ -6,11 +6,8 @@ using Microsoft.Extensions.Options;
 using RenleTro.CabineTrack.Client;
 using RenleTro.GS1;
 using RenleTro.Logger;
-using RenleTro.ElnoNo.Core.Shipping;
 using RenleTro.ElnoNo.Printer;
 using RenleTro.ElnoNo.RFID;
-using RenleTro.MicroIO.DataManager;
-using RenleTro.TagStructure;
 using static RenleTro.ElnoNo.RFID.LLRPControl;
 using System;
 using System.Collections.Generic;
@@ -45,13 +42,13 @@ namespace ElnoNo.ShippingMgr.Pages
                 .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                 .Build();
                 //read the file's raw text and get a string
-                var FileInfo = File.ReadAllText(Directory.GetCurrentDirectory() + "\\appsettings.json");
+                var FileInfo = File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
                 //make a new json object named AppSettingsObj
                 JObject AppSettingsObj = JObject.Parse(FileInfo);
                 //change the variables we need in AppSettingsObj
                 AppSettingsObj["AppOptions"]["LoadDate"] = LoadDateValue.ToString("s")+"Z";
                 //write the file to the appsettings file again
-                File.WriteAllText(Directory.GetCurrentDirectory() + "\\appsettings.json", AppSettingsObj.ToString());
+                File.WriteAllText(Directory.GetCurrentDirectory() + "/appsettings.json", AppSettingsObj.ToString());
                 //change the appsetting value
                 appOptions.Value.LoadDate = LoadDateValue;
                 //refresh the front end values
@@ -78,13 +75,13 @@ namespace ElnoNo.ShippingMgr.Pages
                 .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                 .Build();
                 //read the file's raw text and get a string
-                var FileInfo = File.ReadAllText(Directory.GetCurrentDirectory() + "\\appsettings.json");
+                var FileInfo = File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
                 //make a new json object named AppSettingsObj
                 JObject AppSettingsObj = JObject.Parse(FileInfo);
                 //change the variables we need in AppSettingsObj
                 AppSettingsObj["AppOptions"]["PlantNumber"] = Convert.ToInt32(newPlantNum);
                 //write the file to the appsettings file again
-                File.WriteAllText(Directory.GetCurrentDirectory() + "\\appsettings.json", AppSettingsObj.ToString());
+                File.WriteAllText(Directory.GetCurrentDirectory() + "/appsettings.json", AppSettingsObj.ToString());
                 //change the appsetting value
                 appOptions.Value.PlantNumber = Convert.ToInt32(PlantValue);
                 //refresh the front end values
@@ -219,7 +216,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 PlantValue = PopupOptions.PlantNumber;
 
                 //read the file's raw text and get a string
-                var FileInfo = File.ReadAllText(Directory.GetCurrentDirectory() + "\\appsettings.json");
+                var FileInfo = File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
 
                 //make a new json object named AppSettingsObj
                 JObject AppSettingsObj = JObject.Parse(FileInfo);
@@ -255,7 +252,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 AppSettingsObj["AppOptions"]["Ant4RxSens_dBm"] = Convert.ToInt32(PopupOptions.Antenna4Sens);
 
                 //write the file to the appsettings file again
-                File.WriteAllText(Directory.GetCurrentDirectory() + "\\appsettings.json", AppSettingsObj.ToString());
+                File.WriteAllText(Directory.GetCurrentDirectory() + "/appsettings.json", AppSettingsObj.ToString());
 
                 //change the data of the appsetting so the new values will be loaded properly
                 appOptions.Value.CoreEndPointName = PopupOptions.CoreEndpointName;
