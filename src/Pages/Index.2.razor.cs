@@ -295,7 +295,6 @@ namespace ElnoNo.ShippingMgr.Pages
                         ));
                         __builder4.CloseComponent();
                         __builder4.CloseElement();
-                        __builder4.CloseElement();
                     }
                     ));
                     __builder3.CloseComponent();
