@@ -22,7 +22,7 @@ namespace ElnoNo.ShippingMgr.Tests
 
         public CoreServer()
         {
-            string configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+            string configuration = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
             string folder = Path.Combine(TestPaths.Root, "stubs", "CabineTrackCore", "bin", configuration, "net10.0");
             mProcess = Process.Start(new ProcessStartInfo("dotnet", "CabineTrackCore.dll")
             {
@@ -163,13 +163,38 @@ namespace ElnoNo.ShippingMgr.Tests
     }
 
     /// <summary>
-    /// A test of the page: the program's services as Program.cs registers them, bUnit's loose JS runtime,
-    /// the shared holders emptied, and the settings file put back.
+    /// The program's standard input, which the barcode scanner reads: a test types its scans here.
     /// </summary>
-    public abstract class PageTest : BunitContext
+    public sealed class ScannerInput : TextReader
     {
-        protected PageTest(Action<JObject> settings = null)
+        private readonly System.Collections.Concurrent.BlockingCollection<string> mLines = new System.Collections.Concurrent.BlockingCollection<string>();
+
+        public static ScannerInput Keyboard { get; } = new ScannerInput();
+
+        static ScannerInput()
         {
+            Console.SetIn(Keyboard);
+        }
+
+        public void Scan(string line) => mLines.Add(line);
+
+        public override string ReadLine() => mLines.Take();
+    }
+
+    /// <summary>
+    /// A test of the page as Program.cs joins it: the program's services, bUnit's loose JS runtime, the shared holders
+    /// emptied, the settings file put back, and the Core replacement and the devices' peers started as the test asks.
+    /// </summary>
+    public abstract class PageTest : IDisposable
+    {
+        protected readonly BunitContext Context = new BunitContext();
+        protected CoreServer Core;
+        protected readonly Dictionary<string, DeviceListener> Devices = new Dictionary<string, DeviceListener>();
+        protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+
+        protected PageTest(bool startCore = true, Action<JObject> settings = null)
+        {
+            _ = ScannerInput.Keyboard;
             TestPaths.ResetSettings(settings);
             SharedAssetList.DBList = new List<RenleTro.ElnoNo.Core.AssetMaster>();
             SharedAssetList.AccessoryList = new List<RenleTro.ElnoNo.Core.AssetMaster>();
@@ -177,13 +202,58 @@ namespace ElnoNo.ShippingMgr.Tests
             DroppedShippingItem.DroppedShipItems = new List<ShippingItem>();
             SharedShippingItem.MarkedShippingItems = false;
             SharedPassword.EnteredPassword = null;
+            if (startCore)
+                Core = new CoreServer();
 
             IConfiguration configuration = new ConfigurationBuilder().AddJsonFile(TestPaths.Settings).Build();
-            Services.Configure<AppOptions>(configuration.GetSection("AppOptions"));
-            Services.AddScoped<PlantOrderService>();
-            JSInterop.Mode = JSRuntimeMode.Loose;
+            Context.Services.Configure<AppOptions>(configuration.GetSection("AppOptions"));
+            Context.Services.AddScoped<PlantOrderService>();
+            Context.JSInterop.Mode = JSRuntimeMode.Loose;
         }
 
-        protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+        /// <summary>Starts the peers of the devices named: reader, rfid, runner, io.</summary>
+        protected void StartDevices(params string[] names)
+        {
+            foreach (string name in names)
+            {
+                Devices[name] = name switch
+                {
+                    "reader" => new DeviceListener("127.0.0.1", 5084),
+                    "rfid" => new DeviceListener("127.0.0.2", 9100),
+                    "runner" => new DeviceListener("127.0.0.3", 9100),
+                    _ => new DeviceListener("127.0.0.1", 5090)
+                };
+            }
+        }
+
+        /// <summary>Renders the page and waits for the Core's shipping list.</summary>
+        protected IRenderedComponent<Pages.Index> RenderWithList()
+        {
+            IRenderedComponent<Pages.Index> page = Context.Render<Pages.Index>();
+            page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll(".shipping-card-order")), Wait);
+            return page;
+        }
+
+        protected static List<string> CardOrders(IRenderedComponent<Pages.Index> page) =>
+            page.FindAll(".shipping-card-order").Select(x => x.TextContent.Replace("Order #", "")).ToList();
+
+        /// <summary>The card of a priority order.</summary>
+        protected static AngleSharp.Dom.IElement Card(IRenderedComponent<Pages.Index> page, string order) =>
+            page.FindAll(".shipping-card").First(x => x.QuerySelector(".shipping-card-order")?.TextContent == "Order #" + order);
+
+        /// <summary>The Core's items of a plant, as the Core holds them now.</summary>
+        protected static List<RenleTro.ElnoNo.Core.AssetMaster> CoreAssets(int plant)
+        {
+            using HttpClient client = new HttpClient();
+            return System.Net.Http.Json.HttpClientJsonExtensions.GetFromJsonAsync<List<RenleTro.ElnoNo.Core.AssetMaster>>(client, $"http://127.0.0.1:5080/api/plants/{plant}/assets").Result;
+        }
+
+        public void Dispose()
+        {
+            Context.Dispose();
+            foreach (DeviceListener device in Devices.Values)
+                device.Dispose();
+            Core?.Dispose();
+        }
     }
 }
