@@ -35,17 +35,18 @@ namespace ElnoNo.ShippingMgr.Tests
             mProcess.BeginOutputReadLine();
 
             using HttpClient client = new HttpClient();
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 100 && !mProcess.HasExited; i++)
             {
                 try
                 {
-                    if (client.GetAsync("http://127.0.0.1:5080/api/ping").Result.IsSuccessStatusCode)
+                    if (client.GetAsync("http://127.0.0.1:5080/api/ping").Result.IsSuccessStatusCode && !mProcess.HasExited)
                         return;
                 }
                 catch (AggregateException) { }
                 Thread.Sleep(100);
             }
-            throw new InvalidOperationException("The Core replacement did not start.");
+            Dispose();
+            throw new InvalidOperationException("The Core replacement did not start (is 127.0.0.1:5080 in use?).");
         }
 
         /// <summary>What the server wrote to its log.</summary>
@@ -192,7 +193,7 @@ namespace ElnoNo.ShippingMgr.Tests
         protected readonly Dictionary<string, DeviceListener> Devices = new Dictionary<string, DeviceListener>();
         protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
 
-        protected PageTest(bool startCore = true, Action<JObject> settings = null)
+        protected PageTest(string[] devices = null, bool startCore = true, Action<JObject> settings = null)
         {
             _ = ScannerInput.Keyboard;
             TestPaths.ResetSettings(settings);
@@ -202,28 +203,29 @@ namespace ElnoNo.ShippingMgr.Tests
             DroppedShippingItem.DroppedShipItems = new List<ShippingItem>();
             SharedShippingItem.MarkedShippingItems = false;
             SharedPassword.EnteredPassword = null;
-            if (startCore)
-                Core = new CoreServer();
+            try
+            {
+                foreach (string name in devices ?? new string[0])
+                    Devices[name] = name switch
+                    {
+                        "reader" => new DeviceListener("127.0.0.1", 5084),
+                        "rfid" => new DeviceListener("127.0.0.2", 9100),
+                        "runner" => new DeviceListener("127.0.0.3", 9100),
+                        _ => new DeviceListener("127.0.0.1", 5090)
+                    };
+                if (startCore)
+                    Core = new CoreServer();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
 
             IConfiguration configuration = new ConfigurationBuilder().AddJsonFile(TestPaths.Settings).Build();
             Context.Services.Configure<AppOptions>(configuration.GetSection("AppOptions"));
             Context.Services.AddScoped<PlantOrderService>();
             Context.JSInterop.Mode = JSRuntimeMode.Loose;
-        }
-
-        /// <summary>Starts the peers of the devices named: reader, rfid, runner, io.</summary>
-        protected void StartDevices(params string[] names)
-        {
-            foreach (string name in names)
-            {
-                Devices[name] = name switch
-                {
-                    "reader" => new DeviceListener("127.0.0.1", 5084),
-                    "rfid" => new DeviceListener("127.0.0.2", 9100),
-                    "runner" => new DeviceListener("127.0.0.3", 9100),
-                    _ => new DeviceListener("127.0.0.1", 5090)
-                };
-            }
         }
 
         /// <summary>Renders the page and waits for the Core's shipping list.</summary>
@@ -246,6 +248,13 @@ namespace ElnoNo.ShippingMgr.Tests
         {
             using HttpClient client = new HttpClient();
             return System.Net.Http.Json.HttpClientJsonExtensions.GetFromJsonAsync<List<RenleTro.ElnoNo.Core.AssetMaster>>(client, $"http://127.0.0.1:5080/api/plants/{plant}/assets").Result;
+        }
+
+        /// <summary>Marks a priority order complete at the Core, as another station would.</summary>
+        protected static void CompleteAtTheCore(string order)
+        {
+            using HttpClient client = new HttpClient();
+            client.PostAsync($"http://127.0.0.1:5080/api/orders/{order}/complete", null).Result.EnsureSuccessStatusCode();
         }
 
         public void Dispose()
