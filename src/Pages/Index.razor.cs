@@ -119,7 +119,7 @@ public partial class Index : ComponentBase, IDisposable
     private int AgendaSize => PageLayoutInfo.PageSize;
 
     //True while one card is expanded over the list; the cards below it then offer no actions.
-    private bool ChangeMode { get; set; } = false;
+    private bool ChangeMode => ShippingItems?.Any(x => x.IsExpanded) == true;
 
     private string ExpandButtonTitle { get; } = "Show the whole card";
 
@@ -150,7 +150,6 @@ public partial class Index : ComponentBase, IDisposable
     private void ExpandCard(ShippingItem card)
     {
         card.IsExpanded = true;
-        ChangeMode = true;
     }
 
     /// <summary>
@@ -159,7 +158,6 @@ public partial class Index : ComponentBase, IDisposable
     private void ResetCard(ShippingItem card)
     {
         card.IsExpanded = false;
-        ChangeMode = false;
     }
 
     #endregion

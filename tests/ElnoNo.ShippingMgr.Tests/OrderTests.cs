@@ -1,7 +1,4 @@
-using System.Security.Cryptography;
-using System.Text;
 using Bunit;
-using Microsoft.AspNetCore.Components.Web;
 
 namespace ElnoNo.ShippingMgr.Tests
 {
@@ -11,18 +8,6 @@ namespace ElnoNo.ShippingMgr.Tests
     public class OrderTests : PageTest
     {
         public OrderTests() : base(new[] { "rfid", "runner" }) { }
-
-        private static AngleSharp.Dom.IElement Button(IRenderedComponent<Pages.Index> page, string text) =>
-            page.FindAll("button").Last(x => x.TextContent.Trim() == text);
-
-        /// <summary>Types a password in the open password window and presses OK.</summary>
-        private static void EnterPassword(IRenderedComponent<Pages.Index> page, string password)
-        {
-            page.WaitForElement(".entered-password input", Wait);
-            page.Find(".entered-password input").Input(password);
-            page.Find(".entered-password input").KeyUp(new KeyboardEventArgs());
-            Button(page, "OK").Click();
-        }
 
         [Fact]
         public void TagDetailsListTheUnscannedItemsAndPrintTheirLabels()

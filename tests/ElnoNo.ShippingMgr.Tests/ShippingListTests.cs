@@ -19,7 +19,7 @@ namespace ElnoNo.ShippingMgr.Tests
             Assert.Contains("Connected", page.Find(".shipping-core-status").TextContent);
 
             page.FindAll(".dxbl-pager-page")[1].Click();
-            Assert.Equal(new[] { "4501210" }, CardOrders(page));
+            page.WaitForAssertion(() => Assert.Equal(new[] { "4501210" }, CardOrders(page)), Wait);
         }
 
         [Fact]

@@ -49,6 +49,7 @@ namespace ElnoNo.ShippingMgr.Tests
             Devices["reader"].Send("3107004501201000000FFFFF");
             page.WaitForAssertion(() => Assert.Contains("An Invalid Tag Was Scanned", page.Find(".dxbl-popup").TextContent), Wait);
             page.Find(".dxbl-popup .dxbl-popup-close").Click();
+            page.WaitForAssertion(() => Assert.Empty(page.FindAll(".dxbl-popup")), Wait);
 
             // An order planned for a later date is not in the list.
             Devices["reader"].Send("310700450129900000000001");

@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.Text;
 using Bunit;
 using ElnoNo.ShippingMgr.Data;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
@@ -243,6 +244,18 @@ namespace ElnoNo.ShippingMgr.Tests
         protected static AngleSharp.Dom.IElement Card(IRenderedComponent<Pages.Index> page, string order) =>
             page.FindAll(".shipping-card").First(x => x.QuerySelector(".shipping-card-order")?.TextContent == "Order #" + order);
 
+        protected static AngleSharp.Dom.IElement Button(IRenderedComponent<Pages.Index> page, string text) =>
+            page.FindAll("button").Last(x => x.TextContent.Trim() == text);
+
+        /// <summary>Types a password in the open password window and presses OK.</summary>
+        protected static void EnterPassword(IRenderedComponent<Pages.Index> page, string password)
+        {
+            page.WaitForElement(".entered-password input", Wait);
+            page.Find(".entered-password input").Input(password);
+            page.Find(".entered-password input").KeyUp(new KeyboardEventArgs());
+            Button(page, "OK").Click();
+        }
+
         /// <summary>The Core's items of a plant, as the Core holds them now.</summary>
         protected static List<RenleTro.ElnoNo.Core.AssetMaster> CoreAssets(int plant)
         {
@@ -259,6 +272,8 @@ namespace ElnoNo.ShippingMgr.Tests
 
         public void Dispose()
         {
+            // The page shuts its devices and its Core connection down as it is disposed.
+            Context.DisposeComponentsAsync().Wait();
             Context.Dispose();
             foreach (DeviceListener device in Devices.Values)
                 device.Dispose();
