@@ -249,7 +249,7 @@ namespace ElnoNo.ShippingMgr.Pages
                         __builder4.OpenComponent<DxPopup>(204);
                         __builder4.AddAttribute(205, "Visible", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(card.IsExpanded));
                         __builder4.AddAttribute(206, "VisibleChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => card.IsExpanded = __value, card.IsExpanded)));
-                        __builder4.AddAttribute(207, "AllowResize", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(EventCallback.Factory.Create<bool>(this, (isVisible) => { if (!isVisible) ResetCard(card); })));
+                        __builder4.AddAttribute(207, "Closed", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<PopupClosedEventArgs>>(EventCallback.Factory.Create<PopupClosedEventArgs>(this, () => ResetCard(card))));
                         __builder4.AddAttribute(208, "BodyCssClass", "h-100");
                         __builder4.AddAttribute(209, "ShowCloseButton", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
                         __builder4.AddAttribute(210, "ShowHeader", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));

@@ -1,4 +1,4 @@
-// Stand-in for DevExpress Blazor: the enums, the window's element info and the closed-event arguments the screens use.
+// Stand-in for DevExpress Blazor: the enums, the window's element info and the window's and popup's closed-event arguments the screens use.
 using Microsoft.AspNetCore.Components;
 
 namespace DevExpress.Blazor
@@ -48,6 +48,11 @@ namespace DevExpress.Blazor
 
     /// <summary>Arguments of DxWindow.Closed.</summary>
     public class WindowClosedEventArgs : EventArgs
+    {
+    }
+
+    /// <summary>Arguments of DxPopup.Closed.</summary>
+    public class PopupClosedEventArgs : EventArgs
     {
     }
     #endregion

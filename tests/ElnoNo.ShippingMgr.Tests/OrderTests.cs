@@ -1,4 +1,5 @@
 using Bunit;
+using RenleTro.Logger;
 
 namespace ElnoNo.ShippingMgr.Tests
 {
@@ -7,7 +8,7 @@ namespace ElnoNo.ShippingMgr.Tests
     /// </summary>
     public class OrderTests : PageTest
     {
-        public OrderTests() : base(new[] { "rfid", "runner" }) { }
+        public OrderTests() : base(new[] { "rfid", "runner" }, settings: x => x["AppOptions"]["VerboseLoggingEnabled"] = true) { }
 
         [Fact]
         public void TagDetailsListTheUnscannedItemsAndPrintTheirLabels()
@@ -24,9 +25,11 @@ namespace ElnoNo.ShippingMgr.Tests
             page.WaitForAssertion(() => Assert.Contains("^RFW,H^FD" + epc, Devices["rfid"].Received), Wait);
             page.WaitForAssertion(() => Assert.Contains("PrintEncodeLabel " + epc, Core.Output), Wait);
 
+            string log = File.Exists(FileLogger.FilePath) ? File.ReadAllText(FileLogger.FilePath) : "";
             page.Find(".print-runner-settings").Click();
             page.WaitForAssertion(() => Assert.Contains("Order: 4501206", Devices["runner"].Received), Wait);
             Assert.Single(Devices["runner"].Received.Split("^XA").Skip(1));
+            page.WaitForAssertion(() => Assert.Contains("Core call request, label sent: True", File.ReadAllText(FileLogger.FilePath).Substring(log.Length)), Wait);
         }
 
         [Fact]

@@ -42,6 +42,24 @@ namespace ElnoNo.ShippingMgr.Tests
         }
 
         [Fact]
+        public void TheGreenLightStaysOnAfterTheLastOfTwoQuickReads()
+        {
+            RenderReading();
+            int GreenOn() => Devices["io"].Received.Split("SLGreen 1").Length - 1;
+
+            Devices["reader"].Send("310700450120100000000001 1 -52");
+            Assert.True(SpinWait.SpinUntil(() => GreenOn() == 1, Wait));
+            Thread.Sleep(1000);
+            Devices["reader"].Send("310700450120100000000002 1 -52");
+            Assert.True(SpinWait.SpinUntil(() => GreenOn() == 2, Wait));
+
+            // The light goes off 1.5 s after the second read, not after the first.
+            Thread.Sleep(1000);
+            Assert.DoesNotContain("SLGreen 0", Devices["io"].Received.Split("SLGreen 1").Last());
+            Assert.True(SpinWait.SpinUntil(() => Devices["io"].Received.Split("SLGreen 1").Last().Contains("SLGreen 0"), Wait));
+        }
+
+        [Fact]
         public void UnknownTagsAndTagsOfOrdersNotInTheListRaiseTheirWarnings()
         {
             IRenderedComponent<Pages.Index> page = RenderReading();

@@ -60,6 +60,7 @@ namespace ElnoNo.ShippingMgr.Pages
                   if (mIOCtrl != null && appOptions.Value.EnableIO)
                   {
                     mIOCtrl.SetSLGreen(true);
+                    stackLightFlashTimer?.Dispose();
                     stackLightFlashTimer = new Timer(async _ =>
                     {
                       mIOCtrl.SetSLGreen(false);
@@ -280,7 +281,7 @@ namespace ElnoNo.ShippingMgr.Pages
         //Reload Specifics from app settings
         var builder = new ConfigurationBuilder()
          .SetBasePath(Directory.GetCurrentDirectory())
-         .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true);
+         .AddJsonFile("appsettings.json", optional: false, reloadOnChange: false);
         var configuration = builder.Build();
 
         if (DroppedShippingItem.DroppedShipItems == null)

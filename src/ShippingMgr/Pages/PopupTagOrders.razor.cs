@@ -295,6 +295,7 @@ namespace ElnoNo.ShippingMgr.Pages
                         BarcodeText += "^XZ";
 
                         bool IsSentToPrinter1 = await SharedPrintFunc.mPrinterRunnerCtrl.PrintRunnerLabel(BarcodeText);
+                        SharedPrintFunc.mPrinterRunnerCtrl.SendCoreCallRequest(IsSentToPrinter1);
                     }
                     else
                     {
