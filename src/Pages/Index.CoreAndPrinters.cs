@@ -27,8 +27,7 @@ namespace ElnoNo.ShippingMgr.Pages
         {
           foreach (LLRPControl.TagActivity NewTag in TagActivity)
           {
-            TagManager.TagStatus retVal = new TagManager.TagStatus();
-            retVal = mTagMgr.AddTag(NewTag.EPCTag.GetHexStringFull());
+            TagManager.TagStatus retVal = mTagMgr.AddTag(NewTag.EPCTag.GetHexStringFull());
             if (retVal == TagManager.TagStatus.NEWREAD)
             {
               //Creates a new Observation
@@ -102,11 +101,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.MRFIDCtrl_RFIDTagsObserved: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.MRFIDCtrl_RFIDTagsObserved: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -130,11 +125,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.StartupCoreControl: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.StartupCoreControl: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -155,11 +146,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.ShutdownCore: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.ShutdownCore: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -167,8 +154,7 @@ namespace ElnoNo.ShippingMgr.Pages
     {
       try
       {
-        AppLogger.LogMsg(LogLevel.Debug, "CabinetTrack.Index.MCoreCtrl_ConnectionStatusChanged: IsConnected: {0}",
-          new object[] { IsConnected.ToString() });
+        AppLogger.LogMsg(LogLevel.Debug, "CabinetTrack.Index.MCoreCtrl_ConnectionStatusChanged: IsConnected: {0}", IsConnected.ToString());
         mCoreConnected = IsConnected; //First Connection 
         PlantOrderService.mServiceCoreCtrl = mCoreCtrl;
         if (mCoreConnected == true && mCoreCtrl.IsConnected == true)
@@ -200,8 +186,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.MCoreCtrl_ConnectionStatusChanged: {0}",
-          new object[] { ex.Message + Environment.NewLine + ex.ToString() });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.MCoreCtrl_ConnectionStatusChanged: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -214,8 +199,7 @@ namespace ElnoNo.ShippingMgr.Pages
           AuthReply = new CoreAuthResponse(ErrorCode.Op_Not_Allowed, "No Response from Core.");
         }
 
-        AppLogger.LogMsg(LogLevel.Debug, "CabinetTrack.Index.MCoreCtrl_AuthenticationChanged: AuthReply.ErrMsg: {0}",
-          new object[] { AuthReply.ErrMsg.ToString() });
+        AppLogger.LogMsg(LogLevel.Debug, "CabinetTrack.Index.MCoreCtrl_AuthenticationChanged: AuthReply.ErrMsg: {0}", AuthReply.ErrMsg.ToString());
 
         if ((mCoreConnected == false) && (!AuthReply.ErrMsg.Contains(" Core is not Connected.")))
         {
@@ -257,11 +241,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.MCoreCtrl_AuthenticationChanged: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.MCoreCtrl_AuthenticationChanged: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -373,11 +353,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.GetDBInfo: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.GetDBInfo: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
     protected void RefreshNoDBPull()
@@ -425,11 +401,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.StartupRFIDPrinter: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.StartupRFIDPrinter: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -455,11 +427,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.ShutdownRFIDPrinter: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.ShutdownRFIDPrinter: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -481,11 +449,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.mPrinterRFIDCtrl_ConnectionStatusChanged: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.mPrinterRFIDCtrl_ConnectionStatusChanged: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -504,11 +468,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.mPrinterRFIDCtrl_StateChange: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.mPrinterRFIDCtrl_StateChange: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -521,11 +481,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.mPrinterRFIDCtrl_LabelPrinted: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.mPrinterRFIDCtrl_LabelPrinted: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -541,11 +497,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.StartupRunnerPrinter: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.StartupRunnerPrinter: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -563,11 +515,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.ShutdownRunnerPrinter: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.ShutdownRunnerPrinter: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 
@@ -589,11 +537,7 @@ namespace ElnoNo.ShippingMgr.Pages
       }
       catch (Exception ex)
       {
-        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.mPrinterRunnerCtrl_ConnectionStatusChanged: {0}",
-          new object[]
-          {
-            ex.Message + Environment.NewLine + ex.ToString()
-          });
+        AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.mPrinterRunnerCtrl_ConnectionStatusChanged: {0}", ex.Message + Environment.NewLine + ex.ToString());
       }
     }
 

@@ -115,8 +115,8 @@ namespace ElnoNo.ShippingMgr.Pages
                 this.mBarcodeEng = new RenleTro.Zebra.BarcodeEngine.BarcodeEngine();
                 this.mBarcodeEng.Open();
                 this.mBarcodeEng.UpdateScanToConnectImage();
-                this.mBarcodeEng.ScannerConnectionChange += new RenleTro.Zebra.BarcodeEngine.BarcodeEngine.ScannerConnectionChangeDelegate(this.mBarcodeEngine_ScannerConnectionChange);
-                this.mBarcodeEng.BarcodeRead += new RenleTro.Zebra.BarcodeEngine.BarcodeEngine.BarcodeReadDelegate(this.mBarcodeEngine_BarcodeRead);
+                this.mBarcodeEng.ScannerConnectionChange += this.mBarcodeEngine_ScannerConnectionChange;
+                this.mBarcodeEng.BarcodeRead += this.mBarcodeEngine_BarcodeRead;
 
                 scannerTimer = new System.Threading.Timer(async (_) =>
                 {
@@ -135,7 +135,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.InitBarcodeEngine: {0}", (object)(ex.Message + System.Environment.NewLine + ex.ToString()));
+                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.InitBarcodeEngine: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
             }
         }
 
@@ -143,14 +143,14 @@ namespace ElnoNo.ShippingMgr.Pages
         {
             try
             {
-                this.mBarcodeEng.ScannerConnectionChange -= new RenleTro.Zebra.BarcodeEngine.BarcodeEngine.ScannerConnectionChangeDelegate(this.mBarcodeEngine_ScannerConnectionChange);
-                this.mBarcodeEng.BarcodeRead -= new RenleTro.Zebra.BarcodeEngine.BarcodeEngine.BarcodeReadDelegate(this.mBarcodeEngine_BarcodeRead);
+                this.mBarcodeEng.ScannerConnectionChange -= this.mBarcodeEngine_ScannerConnectionChange;
+                this.mBarcodeEng.BarcodeRead -= this.mBarcodeEngine_BarcodeRead;
 
                 this.mBarcodeEng.Close();
             }
             catch (Exception ex)
             {
-                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.TermBarcodeEngine: {0}", (object)(ex.Message + System.Environment.NewLine + ex.ToString()));
+                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.TermBarcodeEngine: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
             }
         }
 
@@ -215,8 +215,6 @@ namespace ElnoNo.ShippingMgr.Pages
                 {
                     string strLabel = "";
 
-                    string szDisplayEPC = "3107." + SharedShippingItem.PartToPrint.EPC;
-
                     string serialNo = SharedShippingItem.PartToPrint.EPC.Substring(SharedShippingItem.PartToPrint.EPC.Length - 10);
                     serialNo = serialNo.TrimStart('0');
                     if (serialNo == "")
@@ -231,7 +229,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.ScanPrintRFID: {0}", (object)(ex.Message + System.Environment.NewLine + ex.ToString()));
+                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.ScanPrintRFID: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
             }
         }
 
@@ -254,7 +252,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.mBarcodeEngine_ScannerConnectionChange: {0}", (object)(ex.Message + System.Environment.NewLine + ex.ToString()));
+                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.mBarcodeEngine_ScannerConnectionChange: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
             }
         }
 
@@ -282,7 +280,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.UIUpdateBarcodeStatus: {0}", (object)(ex.Message + System.Environment.NewLine + ex.ToString()));
+                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.UIUpdateBarcodeStatus: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
             }
         }
 
@@ -350,7 +348,7 @@ namespace ElnoNo.ShippingMgr.Pages
 
         private void Startup_IO_Control()
         {
-            mIOCtrl = new ElnoNo.ShippingMgr.Data.G400_IO(appOptions.Value.IOIPAddress, Convert.ToInt32(appOptions.Value.IOPort));
+            mIOCtrl = new ElnoNo.ShippingMgr.Data.G400_IO(appOptions.Value.IOIPAddress, appOptions.Value.IOPort);
             mIOCtrl.ConnectionStatusChanged += mIOCtrl_ConnectionStatusChanged;
             mIOCtrl.Start();
         }

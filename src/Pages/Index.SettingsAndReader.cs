@@ -37,7 +37,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 //set new front end value
                 LoadDateValue = newDate;
                 //get the appsettings file again
-                IConfigurationRoot configuration = (IConfigurationRoot)new ConfigurationBuilder()
+                IConfigurationRoot configuration = new ConfigurationBuilder()
                 .SetBasePath(Directory.GetCurrentDirectory())
                 .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                 .Build();
@@ -56,7 +56,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception e)
             {
-                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.UpdateLoadDate: {0}", new object[] { e.Message + Environment.NewLine + e.ToString() });
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.UpdateLoadDate: {0}", e.Message + Environment.NewLine + e.ToString());
             }
         }
 
@@ -70,7 +70,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 //set new front end value
                 PlantValue = newPlantNum;
                 //get the appsettings file again
-                IConfigurationRoot configuration = (IConfigurationRoot)new ConfigurationBuilder()
+                IConfigurationRoot configuration = new ConfigurationBuilder()
                 .SetBasePath(Directory.GetCurrentDirectory())
                 .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                 .Build();
@@ -89,7 +89,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception e)
             {
-                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.UpdatePlantNum: {0}", new object[] { e.Message + Environment.NewLine + e.ToString() });
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.UpdatePlantNum: {0}", e.Message + Environment.NewLine + e.ToString());
             }
         }
         
@@ -113,7 +113,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception e)
             {
-                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.RefreshDBPull: {0}", new object[] { e.Message + Environment.NewLine + e.ToString() });
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.RefreshDBPull: {0}", e.Message + Environment.NewLine + e.ToString());
             }
         }
         #endregion
@@ -134,7 +134,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception e)
             {
-                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.OpenEnterPassword: {0}", new object[] { e.Message + Environment.NewLine + e.ToString() });
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.OpenEnterPassword: {0}", e.Message + Environment.NewLine + e.ToString());
             }
         }
         
@@ -186,7 +186,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception e)
             {
-                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.EnterPasswordClosed: {0}", new object[] { e.Message + Environment.NewLine + e.ToString() });
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.EnterPasswordClosed: {0}", e.Message + Environment.NewLine + e.ToString());
             }
         }
         #endregion
@@ -203,7 +203,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 await windowOptionsRef.CloseAsync();
 
                 //get the appsettings file again
-                IConfigurationRoot configuration = (IConfigurationRoot)new ConfigurationBuilder()
+                IConfigurationRoot configuration = new ConfigurationBuilder()
                 .SetBasePath(Directory.GetCurrentDirectory())
                 .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                 .Build();
@@ -333,7 +333,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception e)
             {
-                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.PopupOptionsClosed: {0}", new object[] { e.Message + Environment.NewLine + e.ToString() });
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.PopupOptionsClosed: {0}", e.Message + Environment.NewLine + e.ToString());
             }
         }
 
@@ -371,7 +371,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception e)
             {
-                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.PopupOptionsClosed: {0}", new object[] { e.Message + Environment.NewLine + e.ToString() });
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.PopupOptionsClosed: {0}", e.Message + Environment.NewLine + e.ToString());
             }
         }
         #endregion
@@ -403,7 +403,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception e)
             {
-                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.FlashColors: {0}", new object[] { e.Message + Environment.NewLine + e.ToString() });
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.FlashColors: {0}", e.Message + Environment.NewLine + e.ToString());
             }
         }
         #endregion
@@ -526,7 +526,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception e)
             {
-                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.ShutdownReader: {0}", new object[] { e.Message + Environment.NewLine + e.ToString() });
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.ShutdownReader: {0}", e.Message + Environment.NewLine + e.ToString());
             }
         }
 
@@ -611,7 +611,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.MRFIDCtrl_ConnectionStatusChanged: {0}", new object[] { ex.Message + Environment.NewLine + ex.ToString() });
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.MRFIDCtrl_ConnectionStatusChanged: {0}", ex.Message + Environment.NewLine + ex.ToString());
             }
         }
 
@@ -666,7 +666,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception e)
             {
-                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.MRFIDCtrl_StateChange: {0}", new object[] { e.Message + Environment.NewLine + e.ToString() });
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.Index.MRFIDCtrl_StateChange: {0}", e.Message + Environment.NewLine + e.ToString());
             }
         }
 

@@ -179,9 +179,7 @@ namespace ElnoNo.ShippingMgr.Pages
                     {
                         if (mCoreCtrl.IsConnected)
                         {
-                            Observation.ObservationType rdtype = Observation.ObservationType.PrintEncodeLabel;
-
-                            Observation rdobsv = new Observation(DateTime.Now, MELLELIOTag96.TryConvertTagHexTo_EPCEncoding("3107." + SharedShippingItem.PartToPrint.EPC), "", 1, 0, mCoreCtrl.StationName, "Printer", rdtype, "");
+                            Observation rdobsv = new Observation(DateTime.Now, MELLELIOTag96.TryConvertTagHexTo_EPCEncoding("3107." + SharedShippingItem.PartToPrint.EPC), "", 1, 0, mCoreCtrl.StationName, "Printer", Observation.ObservationType.PrintEncodeLabel, "");
                             if (rdobsv.EPCData.Contains('.'))
 
                             {
@@ -189,7 +187,7 @@ namespace ElnoNo.ShippingMgr.Pages
                             }
 
                             CoreResponse? rdresponse = null;
-                            var suc = mCoreCtrl.LogScanObservation(rdobsv, ref rdresponse);
+                            mCoreCtrl.LogScanObservation(rdobsv, ref rdresponse);
                         }
                     }
                 }
@@ -213,9 +211,7 @@ namespace ElnoNo.ShippingMgr.Pages
                     {
                         if (mCoreCtrl.IsConnected)
                         {
-                            Observation.ObservationType rtype = Observation.ObservationType.PrintLabelOnly;
-
-                            Observation observation = new Observation(DateTime.Now, MELLELIOTag96.TryConvertTagHexTo_EPCEncoding("3107." + SharedShippingItem.PartToPrint.EPC), "", 1, 0, mCoreCtrl.StationName, "Printer", rtype, "");
+                            Observation observation = new Observation(DateTime.Now, MELLELIOTag96.TryConvertTagHexTo_EPCEncoding("3107." + SharedShippingItem.PartToPrint.EPC), "", 1, 0, mCoreCtrl.StationName, "Printer", Observation.ObservationType.PrintLabelOnly, "");
                             if (observation.EPCData.Contains('.'))
 
                             {
@@ -223,7 +219,7 @@ namespace ElnoNo.ShippingMgr.Pages
                             }
 
                             CoreResponse? response = null;
-                            var suc = mCoreCtrl.LogScanObservation(observation, ref response);
+                            mCoreCtrl.LogScanObservation(observation, ref response);
                         }
                     }
                 }

@@ -378,8 +378,6 @@ public partial class Index : ComponentBase, IDisposable
                !PopupPasswordWarningVisible && !PopupTagWarningVisible && !PopupScanPrintVisible && !PopupLoadDropWarningVisible)
             {
                 //Lets get all the order number details.
-                string currOrderNum = currItem.OrderNumber;
-
                 SharedShippingItem.CurrentOrderDetails = await PlantOrderService.GetOrderDetailsAsync(currItem.OrderNumber);
 
        

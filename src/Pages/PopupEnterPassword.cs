@@ -57,7 +57,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception err)
             {
-                Console.WriteLine(err.Message.ToString());
+                Console.WriteLine(err.Message);
             }
         }
     }

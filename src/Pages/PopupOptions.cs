@@ -335,7 +335,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 await InvokeAsync(StateHasChanged);
             }
             catch (Exception ex) {
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
             }
         }
 
@@ -352,9 +352,9 @@ namespace ElnoNo.ShippingMgr.Pages
                             .Build();
                         var getJSON = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
                         var resultsJSON = JObject.Parse(getJSON);
-                        resultsJSON["AppOptions"]["InstalledResourceCode"] = Security.EncryptStringSHA256(NewPassword).ToString();
+                        resultsJSON["AppOptions"]["InstalledResourceCode"] = Security.EncryptStringSHA256(NewPassword);
                         System.IO.File.WriteAllText(Directory.GetCurrentDirectory() + "/appsettings.json", resultsJSON.ToString());
-                        appOptions.Value.InstalledResourceCode = Security.EncryptStringSHA256(NewPassword).ToString();
+                        appOptions.Value.InstalledResourceCode = Security.EncryptStringSHA256(NewPassword);
 
                         //NOW SET THE VALUES TO EMPTY
                         CurrentPassword = "";
@@ -374,7 +374,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 }
             }
             catch (Exception ex) {
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
             }
         }
 
@@ -391,9 +391,9 @@ namespace ElnoNo.ShippingMgr.Pages
                             .Build();
                         var getJSON = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
                         var resultsJSON = JObject.Parse(getJSON);
-                        resultsJSON["AppOptions"]["InstalledResourceCode2"] = Security.EncryptStringSHA256(NewMarkCompletePassword).ToString();
+                        resultsJSON["AppOptions"]["InstalledResourceCode2"] = Security.EncryptStringSHA256(NewMarkCompletePassword);
                         System.IO.File.WriteAllText(Directory.GetCurrentDirectory() + "/appsettings.json", resultsJSON.ToString());
-                        appOptions.Value.InstalledResourceCode2 = Security.EncryptStringSHA256(NewMarkCompletePassword).ToString();
+                        appOptions.Value.InstalledResourceCode2 = Security.EncryptStringSHA256(NewMarkCompletePassword);
 
                         //NOW SET THE VALUES TO EMPTY
                         CurrentMarkCompletePassword = "";
@@ -413,7 +413,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 }
             }
             catch (Exception ex) {
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
             }
         }
     }

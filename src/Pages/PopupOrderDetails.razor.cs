@@ -163,7 +163,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
             }
         }
 

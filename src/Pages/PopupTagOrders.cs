@@ -211,7 +211,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
             }
         }
 
@@ -249,7 +249,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception Ex)
             {
-                Console.WriteLine(Ex.Message.ToString());
+                Console.WriteLine(Ex.Message);
             }
         }
 
@@ -343,7 +343,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception Ex)
             {
-                Console.WriteLine(Ex.Message.ToString());
+                Console.WriteLine(Ex.Message);
             }
         }
 
@@ -371,7 +371,7 @@ namespace ElnoNo.ShippingMgr.Pages
 
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
             }
         }
         protected async Task OpenEnterPassword()
