@@ -135,7 +135,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.InitBarcodeEngine: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
+                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.Error, "Exception in CabinetTrack.Index.InitBarcodeEngine: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
             }
         }
 
@@ -150,7 +150,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.TermBarcodeEngine: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
+                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.Error, "Exception in CabinetTrack.Index.TermBarcodeEngine: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
             }
         }
 
@@ -229,7 +229,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.ScanPrintRFID: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
+                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.Error, "Exception in CabinetTrack.Index.ScanPrintRFID: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
             }
         }
 
@@ -252,7 +252,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.mBarcodeEngine_ScannerConnectionChange: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
+                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.Error, "Exception in CabinetTrack.Index.mBarcodeEngine_ScannerConnectionChange: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
             }
         }
 
@@ -280,7 +280,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex)
             {
-                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.ERROR, "Exception in SyteRex.Index.UIUpdateBarcodeStatus: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
+                RenleTro.Logger.AppLogger.LogMsg(RenleTro.Logger.LogLevel.Error, "Exception in CabinetTrack.Index.UIUpdateBarcodeStatus: {0}", ex.Message + System.Environment.NewLine + ex.ToString());
             }
         }
 

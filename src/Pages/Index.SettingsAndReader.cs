@@ -42,9 +42,9 @@ namespace ElnoNo.ShippingMgr.Pages
                 .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                 .Build();
                 //read the file's raw text and get a string
-                var FileInfo = File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
+                var FileText = File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
                 //make a new json object named AppSettingsObj
-                JObject AppSettingsObj = JObject.Parse(FileInfo);
+                JObject AppSettingsObj = JObject.Parse(FileText);
                 //change the variables we need in AppSettingsObj
                 AppSettingsObj["AppOptions"]["LoadDate"] = LoadDateValue.ToString("s")+"Z";
                 //write the file to the appsettings file again
@@ -75,9 +75,9 @@ namespace ElnoNo.ShippingMgr.Pages
                 .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                 .Build();
                 //read the file's raw text and get a string
-                var FileInfo = File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
+                var FileText = File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
                 //make a new json object named AppSettingsObj
-                JObject AppSettingsObj = JObject.Parse(FileInfo);
+                JObject AppSettingsObj = JObject.Parse(FileText);
                 //change the variables we need in AppSettingsObj
                 AppSettingsObj["AppOptions"]["PlantNumber"] = Convert.ToInt32(newPlantNum);
                 //write the file to the appsettings file again
@@ -216,10 +216,10 @@ namespace ElnoNo.ShippingMgr.Pages
                 PlantValue = PopupOptions.PlantNumber;
 
                 //read the file's raw text and get a string
-                var FileInfo = File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
+                var FileText = File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
 
                 //make a new json object named AppSettingsObj
-                JObject AppSettingsObj = JObject.Parse(FileInfo);
+                JObject AppSettingsObj = JObject.Parse(FileText);
 
                 //change the variables we need in AppSettingsObj
                 AppSettingsObj["AppOptions"]["CoreEndPointName"] = PopupOptions.CoreEndpointName;

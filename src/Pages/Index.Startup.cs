@@ -179,15 +179,15 @@ namespace ElnoNo.ShippingMgr.Pages
                     {
                         if (mCoreCtrl.IsConnected)
                         {
-                            Observation rdobsv = new Observation(DateTime.Now, MELLELIOTag96.TryConvertTagHexTo_EPCEncoding("3107." + SharedShippingItem.PartToPrint.EPC), "", 1, 0, mCoreCtrl.StationName, "Printer", Observation.ObservationType.PrintEncodeLabel, "");
-                            if (rdobsv.EPCData.Contains('.'))
+                            Observation observation = new Observation(DateTime.Now, MELLELIOTag96.TryConvertTagHexTo_EPCEncoding("3107." + SharedShippingItem.PartToPrint.EPC), "", 1, 0, mCoreCtrl.StationName, "Printer", Observation.ObservationType.PrintEncodeLabel, "");
+                            if (observation.EPCData.Contains('.'))
 
                             {
-                                rdobsv.EPCData = rdobsv.EPCData.Substring(rdobsv.EPCData.LastIndexOf('.') + 1);
+                                observation.EPCData = observation.EPCData.Substring(observation.EPCData.LastIndexOf('.') + 1);
                             }
 
-                            CoreResponse? rdresponse = null;
-                            mCoreCtrl.LogScanObservation(rdobsv, ref rdresponse);
+                            CoreResponse? response = null;
+                            mCoreCtrl.LogScanObservation(observation, ref response);
                         }
                     }
                 }

@@ -12,7 +12,7 @@ namespace ElnoNo.ShippingMgr.Pages
     public partial class PopupEnterPassword : ComponentBase
     {
 
-        private int Index { get; set; }
+        private int TabIndex { get; set; }
 
 
         string Password { get; set; } = "";

@@ -20,7 +20,7 @@ namespace ElnoNo.ShippingMgr.Pages
         [Inject]
         private IOptionsSnapshot<AppOptions> appOptions { get; set; }
 
-        private int Index { get; set; }
+        private int TabIndex { get; set; }
 
         private DxPopup popupWarningRef;
         private bool PopupWarningVisible { get; set; }
@@ -92,8 +92,8 @@ namespace ElnoNo.ShippingMgr.Pages
         private void BuildTabPages(RenderTreeBuilder builder) {
             builder.OpenComponent<DxFormLayoutTabPages>(0);
             builder.AddAttribute(1, "CssClass", "popup-tab");
-            builder.AddAttribute(2, "ActiveTabIndex", Index);
-            builder.AddAttribute(3, "ActiveTabIndexChanged", EventCallback.Factory.Create<int>(this, value => { Index = value; }));
+            builder.AddAttribute(2, "ActiveTabIndex", TabIndex);
+            builder.AddAttribute(3, "ActiveTabIndexChanged", EventCallback.Factory.Create<int>(this, value => { TabIndex = value; }));
             builder.AddAttribute(4, "ChildContent", (RenderFragment)(tabs => {
                 AddTabPage(tabs, 0, "General", "general-tab", BuildGeneralTab);
                 AddTabPage(tabs, 1, "Components", "rfid-tab", BuildComponentsTab);

@@ -22,7 +22,7 @@ namespace ElnoNo.ShippingMgr.Pages
 
         [Inject]
         private IOptionsSnapshot<AppOptions> appOptions { get; set; }
-        private int Index { get; set; }
+        private int TabIndex { get; set; }
 
         [Parameter]
         public int PlantNumber { get; set; }

@@ -294,8 +294,8 @@ namespace ElnoNo.ShippingMgr.Pages
                         BarcodeText += @"^FO30," + YAdjustmentLine.ToString() + @"^GB490,3,3^FS" + System.Environment.NewLine;
                         BarcodeText += "^XZ";
 
-                        bool IsSentToPrinter1 = await SharedPrintFunc.mPrinterRunnerCtrl.PrintRunnerLabel(BarcodeText);
-                        SharedPrintFunc.mPrinterRunnerCtrl.SendCoreCallRequest(IsSentToPrinter1);
+                        bool IsSentToPrinter = await SharedPrintFunc.mPrinterRunnerCtrl.PrintRunnerLabel(BarcodeText);
+                        SharedPrintFunc.mPrinterRunnerCtrl.SendCoreCallRequest(IsSentToPrinter);
                     }
                     else
                     {

@@ -4,9 +4,9 @@ using System.Reflection;
 namespace RenleTro.Logger
 {
     /// <summary>
-    /// Levels of a log message, lowest first. ERROR is another name for Error.
+    /// Levels of a log message, lowest first.
     /// </summary>
-    public enum LogLevel { Debug = 0, Function = 1, Warning = 2, Error = 3, ERROR = Error }
+    public enum LogLevel { Debug = 0, Function = 1, Warning = 2, Error = 3 }
 
     /// <summary>
     /// A place log messages are written to.
