@@ -202,7 +202,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 }
                 ));
                 __builder2.AddAttribute(177, "Items", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                                var startIndex = AgendaSize * ActivePageIndex;
+                                var startIndex = ElnoNo.ShippingMgr.Data.PageLayoutInfo.PageSize * ActivePageIndex;
 
                                 for (var i = 0; i < layoutInfo.ItemCount; i++)
                                 {

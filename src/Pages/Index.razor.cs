@@ -115,9 +115,6 @@ public partial class Index : ComponentBase, IDisposable
 
     #region Card layout
 
-    //Cards on a full page of the list.
-    private int AgendaSize => PageLayoutInfo.PageSize;
-
     //True while one card is expanded over the list; the cards below it then offer no actions.
     private bool ChangeMode => ShippingItems?.Any(x => x.IsExpanded) == true;
 
