@@ -45,13 +45,11 @@ namespace ElnoNo.ShippingMgr.Pages
               {
                 //Extra catch to reject os that aren't on the shipping list or we don't have the DB info for
                 AssetMaster ThisMatch = SharedAssetList.DBList.Find(x => x.RFIDEPC.Contains(Obs.EPCData));
-                int index = SharedAssetList.DBList.IndexOf(ThisMatch);
 
                 if (ThisMatch != null)
                 {
                   ThisMatch.LoadStatus = "AUTO";
                   ThisMatch.LoadDate = DateTime.Now;
-                  SharedAssetList.DBList[index] = ThisMatch;
 
                   LastTagText = "Part: " + ThisMatch.PartSKU + "; From Order #: " + ThisMatch.PriorityOrderNbr + "; At: " + Obs.ObservationTime.ToString("HH:mm:ss");
 
@@ -214,8 +212,7 @@ namespace ElnoNo.ShippingMgr.Pages
 
           if (ShippingItems == null)
           {
-            int SentPlantValue = appOptions.Value.PlantNumber;
-            await GetDBInfo(SentPlantValue);
+            await GetDBInfo(appOptions.Value.PlantNumber);
           }
         }
         else

@@ -150,11 +150,8 @@ namespace ElnoNo.ShippingMgr.Pages
 
                         if (currentasset.PriorityOrderNbr == SharedShippingItem.CurrentShippingItem.OrderNumber)
                         {
-                            int idx = SharedAssetList.DBList.IndexOf(currentasset);
-
                             currentasset.LoadStatus = "MANUAL";
                             currentasset.LoadDate = DateTime.Now;
-                            SharedAssetList.DBList[idx] = currentasset;
                         }
                     }
 

@@ -107,8 +107,7 @@ namespace ElnoNo.ShippingMgr.Pages
                             if (CurAcc.Part == item.PartSKU)
                             {
                                 found = true;
-                                int index = accessList.FindIndex(x => x == CurAcc);
-                                accessList[index].TotalQty += 1;
+                                CurAcc.TotalQty += 1;
                                 break;
                             }
                         }
@@ -140,8 +139,7 @@ namespace ElnoNo.ShippingMgr.Pages
                             if (CurPt.Part == item.PartSKU)
                             {
                                 found = true;
-                                int index = PartList.FindIndex(x => x == CurPt);
-                                PartList[index].TotalQty += 1;
+                                CurPt.TotalQty += 1;
                                 break;
                             }
                         }
