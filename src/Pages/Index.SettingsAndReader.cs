@@ -39,7 +39,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 //get the appsettings file again
                 IConfigurationRoot configuration = new ConfigurationBuilder()
                 .SetBasePath(Directory.GetCurrentDirectory())
-                .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
+                .AddJsonFile("appsettings.json", optional: false, reloadOnChange: false)
                 .Build();
                 //read the file's raw text and get a string
                 var FileText = File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
@@ -72,7 +72,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 //get the appsettings file again
                 IConfigurationRoot configuration = new ConfigurationBuilder()
                 .SetBasePath(Directory.GetCurrentDirectory())
-                .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
+                .AddJsonFile("appsettings.json", optional: false, reloadOnChange: false)
                 .Build();
                 //read the file's raw text and get a string
                 var FileText = File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
@@ -205,7 +205,7 @@ namespace ElnoNo.ShippingMgr.Pages
                 //get the appsettings file again
                 IConfigurationRoot configuration = new ConfigurationBuilder()
                 .SetBasePath(Directory.GetCurrentDirectory())
-                .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
+                .AddJsonFile("appsettings.json", optional: false, reloadOnChange: false)
                 .Build();
 
                 //so we don't have a weird time issue for the date when we pick from the options window

@@ -107,6 +107,8 @@ public partial class Index : ComponentBase, IDisposable
     private bool WindowOptionsVisible { get; set; } = false;
     private bool WindowTagOrdersVisible { get; set; } = false;
     private bool WindowOrderDetailsVisible { get; set; } = false;
+    //this page's options dialog, whose values Save reads
+    private PopupOptions PopupOptions = default!;
     private ElementReference popupTarget;
 
     private ShippingItem ItemToDrop = default!;

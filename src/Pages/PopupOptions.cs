@@ -43,32 +43,32 @@ namespace ElnoNo.ShippingMgr.Pages
         [Parameter] public string ReenterNewMarkCompletePassword { get; set; } = "";
 
         //GENERAL TAB
-        [Parameter] public static string CoreEndpointName { get; set; } = "";
-        [Parameter] public static string PrinterRFIDIPAddress { get; set; } = "";
-        [Parameter] public static string PrinterRunnerIPAddress { get; set; } = "";
-        [Parameter] public static string PlantNumber { get; set; } = "";
-        [Parameter] public static DateTime LoadDate { get; set; }
-        [Parameter] public static string RefreshTimer { get; set; } = "";
-        [Parameter] public static bool EnableFinishedOrderPull { get; set; } = false;
-        [Parameter] public static bool EnableMinimumCutoffDate { get; set; } = false;
-        [Parameter] public static DateTime MinimumCutoffDate { get; set; }
+        [Parameter] public string CoreEndpointName { get; set; } = "";
+        [Parameter] public string PrinterRFIDIPAddress { get; set; } = "";
+        [Parameter] public string PrinterRunnerIPAddress { get; set; } = "";
+        [Parameter] public string PlantNumber { get; set; } = "";
+        [Parameter] public DateTime LoadDate { get; set; }
+        [Parameter] public string RefreshTimer { get; set; } = "";
+        [Parameter] public bool EnableFinishedOrderPull { get; set; } = false;
+        [Parameter] public bool EnableMinimumCutoffDate { get; set; } = false;
+        [Parameter] public DateTime MinimumCutoffDate { get; set; }
 
         //COMPONENTS TAB   
-        [Parameter] public static string IOIPAddress { get; set; } = "";
-        [Parameter] public static string ReaderIPAddress { get; set; } = "";
-        [Parameter] public static bool Antenna1Enabled { get; set; } = false;
-        [Parameter] public static bool Antenna2Enabled { get; set; } = false;
-        [Parameter] public static bool Antenna3Enabled { get; set; } = false;
-        [Parameter] public static bool Antenna4Enabled { get; set; } = false;
-        [Parameter] public static decimal Antenna1Power { get; set; } = 22.0M;
-        [Parameter] public static decimal Antenna2Power { get; set; } = 22.0M;
-        [Parameter] public static decimal Antenna3Power { get; set; } = 22.0M;
-        [Parameter] public static decimal Antenna4Power { get; set; } = 22.0M;
-        [Parameter] public static decimal Antenna1Sens { get; set; } = -70.0M;
-        [Parameter] public static decimal Antenna2Sens { get; set; } = -70.0M;
-        [Parameter] public static decimal Antenna3Sens { get; set; } = -70.0M;
-        [Parameter] public static decimal Antenna4Sens { get; set; } = -70.0M;
-        [Parameter] public static bool EnableIO { get; set; } = false;
+        [Parameter] public string IOIPAddress { get; set; } = "";
+        [Parameter] public string ReaderIPAddress { get; set; } = "";
+        [Parameter] public bool Antenna1Enabled { get; set; } = false;
+        [Parameter] public bool Antenna2Enabled { get; set; } = false;
+        [Parameter] public bool Antenna3Enabled { get; set; } = false;
+        [Parameter] public bool Antenna4Enabled { get; set; } = false;
+        [Parameter] public decimal Antenna1Power { get; set; } = 22.0M;
+        [Parameter] public decimal Antenna2Power { get; set; } = 22.0M;
+        [Parameter] public decimal Antenna3Power { get; set; } = 22.0M;
+        [Parameter] public decimal Antenna4Power { get; set; } = 22.0M;
+        [Parameter] public decimal Antenna1Sens { get; set; } = -70.0M;
+        [Parameter] public decimal Antenna2Sens { get; set; } = -70.0M;
+        [Parameter] public decimal Antenna3Sens { get; set; } = -70.0M;
+        [Parameter] public decimal Antenna4Sens { get; set; } = -70.0M;
+        [Parameter] public bool EnableIO { get; set; } = false;
 
         // LAYOUT
         protected override void BuildRenderTree(RenderTreeBuilder builder) {
@@ -348,7 +348,7 @@ namespace ElnoNo.ShippingMgr.Pages
                         //FIRST, ADD THE INFORMATION TO THE APPSETTINGS FILE
                         IConfigurationRoot configuration = new ConfigurationBuilder()
                             .SetBasePath(Directory.GetCurrentDirectory())
-                            .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
+                            .AddJsonFile("appsettings.json", optional: false, reloadOnChange: false)
                             .Build();
                         var getJSON = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
                         var resultsJSON = JObject.Parse(getJSON);
@@ -375,6 +375,9 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex) {
                 Console.WriteLine(ex.Message);
+                warningHeader = "Security";
+                warningBody = "Password not saved! " + ex.Message;
+                await popupWarningRef.ShowAsync();
             }
         }
 
@@ -387,7 +390,7 @@ namespace ElnoNo.ShippingMgr.Pages
                         //FIRST, ADD THE INFORMATION TO THE APPSETTINGS FILE
                         IConfigurationRoot configuration = new ConfigurationBuilder()
                             .SetBasePath(Directory.GetCurrentDirectory())
-                            .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
+                            .AddJsonFile("appsettings.json", optional: false, reloadOnChange: false)
                             .Build();
                         var getJSON = System.IO.File.ReadAllText(Directory.GetCurrentDirectory() + "/appsettings.json");
                         var resultsJSON = JObject.Parse(getJSON);
@@ -414,6 +417,9 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception ex) {
                 Console.WriteLine(ex.Message);
+                warningHeader = "Security";
+                warningBody = "Password not saved! " + ex.Message;
+                await popupWarningRef.ShowAsync();
             }
         }
     }

@@ -249,7 +249,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception Ex)
             {
-                Console.WriteLine(Ex.Message);
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.PopupTagOrders.PrintRFIDTag: {0}", Ex.Message + Environment.NewLine + Ex.ToString());
             }
         }
 
@@ -331,10 +331,14 @@ namespace ElnoNo.ShippingMgr.Pages
                             }
                         }
 
-                        BarcodeText += @"^FO30," + YAdjustmentLine.ToString() + @"^GB490,3,3^FS" + System.Environment.NewLine;
-                        BarcodeText += "^XZ";
+                        // The last label, unless the one before took the last SKU
+                        if (SKUCount > 0)
+                        {
+                            BarcodeText += @"^FO30," + YAdjustmentLine.ToString() + @"^GB490,3,3^FS" + System.Environment.NewLine;
+                            BarcodeText += "^XZ";
 
-                        IsSentToPrinter = await SharedPrintFunc.mPrinterRunnerCtrl.PrintRunnerLabel(BarcodeText);
+                            IsSentToPrinter = await SharedPrintFunc.mPrinterRunnerCtrl.PrintRunnerLabel(BarcodeText);
+                        }
 
                         // Send Core Call
                         SharedPrintFunc.mPrinterRunnerCtrl.SendCoreCallRequest(IsSentToPrinter);
@@ -343,7 +347,7 @@ namespace ElnoNo.ShippingMgr.Pages
             }
             catch (Exception Ex)
             {
-                Console.WriteLine(Ex.Message);
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.PopupTagOrders.PrintRunnerTag: {0}", Ex.Message + Environment.NewLine + Ex.ToString());
             }
         }
 
@@ -371,7 +375,7 @@ namespace ElnoNo.ShippingMgr.Pages
 
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message);
+                AppLogger.LogMsg(LogLevel.Error, "Exception in CabinetTrack.PopupTagOrders.MarkComplete: {0}", ex.Message + Environment.NewLine + ex.ToString());
             }
         }
         protected async Task OpenEnterPassword()
@@ -398,7 +402,7 @@ namespace ElnoNo.ShippingMgr.Pages
 
                     if (EnteredPassword == appOptions.Value.InstalledResourceCode2)
                     {
-                        MarkComplete();
+                        await MarkComplete();
                     }
                     else
                     {

@@ -37,11 +37,15 @@ namespace ElnoNo.ShippingMgr.Tests
         {
             IRenderedComponent<Pages.Index> page = RenderWithList();
             page.WaitForAssertion(() => Assert.True(Devices["runner"].IsConnected), Wait);
+            string log = File.Exists(FileLogger.FilePath) ? File.ReadAllText(FileLogger.FilePath) : "";
 
             Card(page, "4501205").QuerySelector(".shipping-card-tags").Click();
             page.WaitForElement(".print-runner-settings", Wait).Click();
 
-            page.WaitForAssertion(() => Assert.Equal(2, Devices["runner"].Received.Split("^XZ").Length - 1), Wait);
+            // 28 SKUs fill the first label (12) and the second (16): no third label without SKUs.
+            page.WaitForAssertion(() => Assert.Contains("Core call request", File.ReadAllText(FileLogger.FilePath).Substring(log.Length)), Wait);
+            Thread.Sleep(500);
+            Assert.Equal(2, Devices["runner"].Received.Split("^XZ").Length - 1);
         }
 
         [Fact]
@@ -59,6 +63,7 @@ namespace ElnoNo.ShippingMgr.Tests
             page.Find(".mark-button-settings").Click();
             EnterPassword(page, "complete");
             page.WaitForAssertion(() => Assert.All(CoreAssets(12).Where(x => x.PriorityOrderNbr == "4501202"), x => Assert.Equal("MANUAL", x.LoadStatus)), Wait);
+            page.WaitForAssertion(() => Assert.All(page.FindAll(".dxbl-window .dxbl-listbox-item"), x => Assert.Equal("0", x.Children[3].TextContent)), Wait);
 
             page.Find(".dxbl-window .dxbl-popup-close").Click();
             page.WaitForAssertion(() => Assert.DoesNotContain("4501202", CardOrders(page)), Wait);

@@ -40,6 +40,8 @@ namespace ElnoNo.ShippingMgr.Tests
             Assert.Equal("12", page.Find("[data-field=PlantNumber] input").GetAttribute("value"));
 
             page.Find("[data-field=PlantNumber] input").Input("7");
+            // Another session opens its options meanwhile.
+            Context.Render<Pages.PopupOptions>();
             Button(page, "Save").Click();
 
             page.WaitForAssertion(() => Assert.Equal(7, (int)TestPaths.ReadSettings()["AppOptions"]["PlantNumber"]), Wait);
